@@ -186,6 +186,9 @@ public class End : MonoBehaviour
     {
         // Lets the player press collect again; the icon switches to the retry sprite.
         isClick_earn = false;
+        // click_earn(2) multiplied the payout before asking for the ad; no ad was shown, so the
+        // plain payout is restored.
+        earn_num /= Constants.getInstant().earnMultiple;
 
         img_earn_btn2.sprite = Resources.Load<Sprite>("drawable/earn_icon_retry");
     }

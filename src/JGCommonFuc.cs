@@ -295,7 +295,7 @@ public class JGCommonFuc : MonoBehaviour
         JGUtil.getInstant().sound(wav_click);
         FLAG_toComment = true;
         timeSecond_toCommentStart = JGUtil.getInstant().getTimeSecondNow();
-        JGAndroidConnect.ToComment();
+        JGIOSConnect.ToComment();
     }
 
     public void autoComment() {
@@ -335,7 +335,7 @@ public class JGCommonFuc : MonoBehaviour
         // share call is made.
         yield return new WaitForSecondsRealtime(0.3f);
 
-        JGAndroidConnect.ToShare(imgPath, JGTextLoc.getInstant().dic["share"]);
+        JGIOSConnect.ToShare(imgPath, JGTextLoc.getInstant().dic["share"]);
     }
 
 

@@ -1,0 +1,96 @@
+// Stand-in for the game engine's 2D physics (UnityEngine): bodies move by velocity and gravity,
+// colliders are axis-aligned boxes that report the steps where they start to touch. No push-back.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float angularVelocity;
+        public float gravityScale = 1;
+    }
+
+    public class Collider2D : Component
+    {
+        public Vector2 size = new Vector2(1, 1);
+        public bool isTrigger;
+
+        internal bool Holds(Vector2 p, Vector2 margin)
+        {
+            Vector3 s = transform.localScale;
+            Vector2 d = p - (Vector2)transform.position;
+            return Math.Abs(d.x) < size.x * Math.Abs(s.x) / 2 + margin.x && Math.Abs(d.y) < size.y * Math.Abs(s.y) / 2 + margin.y;
+        }
+
+        internal bool Overlaps(Collider2D o)
+        {
+            Vector3 s = o.transform.localScale;
+            return Holds(o.transform.position, new Vector2(o.size.x * Math.Abs(s.x) / 2, o.size.y * Math.Abs(s.y) / 2));
+        }
+    }
+
+    public class Collision2D
+    {
+        public GameObject gameObject { get; internal set; }
+    }
+
+    public class RaycastHit2D
+    {
+        public Collider2D collider;
+        public Vector2 point;
+    }
+
+    public static class Physics2D
+    {
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        internal static void Clear() => touching.Clear();
+
+        static Collider2D[] Colliders() =>
+            Engine.world.Where(g => g.Live).SelectMany(g => g.GetComponents<Collider2D>()).ToArray();
+
+        /// <summary>The first active collider whose box holds the origin; null when there is none.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
+        {
+            Collider2D hit = Colliders().FirstOrDefault(c => c.Holds(origin, Vector2.zero));
+            return hit == null ? null : new RaycastHit2D { collider = hit, point = origin };
+        }
+
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody2D rb in Engine.world.Where(g => g.Live).SelectMany(g => g.GetComponents<Rigidbody2D>()).ToArray())
+            {
+                rb.velocity += new Vector2(0, -9.81f) * rb.gravityScale * dt;
+                Transform t = rb.transform;
+                Vector3 p = t.position;
+                t.position = new Vector3(p.x + rb.velocity.x * dt, p.y + rb.velocity.y * dt, p.z);
+                t.rotation = Quaternion.Euler(0, 0, t.rotation.eulerAngles.z + rb.angularVelocity * dt);
+            }
+            Collider2D[] all = Colliders();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < all.Length; i++)
+                for (int j = i + 1; j < all.Length; j++)
+                {
+                    Collider2D a = all[i], b = all[j];
+                    if (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null) continue;
+                    if (!a.Overlaps(b)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        a.gameObject.Message("OnTriggerEnter2D", b, true);
+                        b.gameObject.Message("OnTriggerEnter2D", a, true);
+                    }
+                    else
+                    {
+                        a.gameObject.Message("OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject }, true);
+                        b.gameObject.Message("OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject }, true);
+                    }
+                }
+            touching = now;
+        }
+    }
+}
