@@ -28,12 +28,13 @@ public static class Program
         return 0;
     }
 
-    /// <summary>An empty world with the assets and scenes registered and scene index loaded.</summary>
+    /// <summary>Registers the assets and scenes and loads scene index.</summary>
     public static void Start(int scene)
     {
-        Engine.Reset();
         Register();
         SceneManager.LoadScene(scene);
+        // The load happens at the end of a frame; the scene's first frame runs before any input.
+        Engine.Frame();
         Engine.Frame();
     }
 

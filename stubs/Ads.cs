@@ -60,9 +60,11 @@ public static class Vungle
         onInitializeEvent = null;
     }
 
+    /// <summary>Remembers the placements and loads them, as ADVungleInit expects the end placement ready after it.</summary>
     public static void init(string appId, string[] placementIds)
     {
         placements.UnionWith(placementIds);
+        foreach (string id in placementIds) loadAd(id);
         onLogEvent?.Invoke("init " + appId);
         onInitializeEvent?.Invoke();
     }
