@@ -136,9 +136,10 @@ public class PartsTests : GameTest
     {
         Start(2);
         Run(0.1);
-        Cmd("set CombineEdit inputData \"1,0,0\",\"2,4,4\",\"3,-4,4\"");
+        string input = "\"1,0,0\",\"2,4,4\",\"3,-4,4\",\"2,,1\",\"1,-,0\"";
+        Cmd("set CombineEdit inputData " + input);
         Cmd("send CombineEdit inputDo");
-        Assert.Equal("\"1,0,0\",\"2,4,4\",\"3,-4,4\"", PlayerPrefs.GetString("inputData"));
+        Assert.Equal(input, PlayerPrefs.GetString("inputData"));
         Run(0.1);
         foreach (var (name, x, y) in new[] { ("propMoney", 0f, 0f), ("propWings", 4f, 4f), ("propKnives", -4f, 4f) })
         {
@@ -146,7 +147,7 @@ public class PartsTests : GameTest
             Assert.Equal((x, y), (prop.transform.position.x, prop.transform.position.y));
         }
         Cmd("send CombineEdit outputData");
-        string rows = "list.Add (new string[] {\n\"1,0,0\",\n\"2,4,4\",\n\"3,-4,4\",\n";
+        string rows = "list.Add (new string[] {\n\"1,0,0\",\n\"2,4,4\",\n\"3,-4,4\",\n\"1,-,0\",\n";
         Assert.True(Logged(rows + "\"-1,0,0\",\n});"));
         Assert.True(Logged(rows + "});"));
     }
