@@ -248,15 +248,7 @@ namespace UnityEngine
 
         internal void Awaken()
         {
-            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray())
-            {
-                if (!b.awoken)
-                {
-                    b.awoken = true;
-                    b.Call("Awake");
-                }
-                b.Call("OnEnable");
-            }
+            foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray()) b.Wake();
         }
 
         internal void Disable()
@@ -273,12 +265,7 @@ namespace UnityEngine
         {
             T c = new T { go = this };
             components.Add(c);
-            if (Live && c is MonoBehaviour b)
-            {
-                b.awoken = true;
-                b.Call("Awake");
-                b.Call("OnEnable");
-            }
+            if (Live && c is MonoBehaviour b) b.Wake();
             return c;
         }
 
@@ -373,6 +360,17 @@ namespace UnityEngine
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name);
             return methods[(type, name)] = m;
+        }
+
+        /// <summary>Awake the first time the object is active, then OnEnable.</summary>
+        internal void Wake()
+        {
+            if (!awoken)
+            {
+                awoken = true;
+                Call("Awake");
+            }
+            Call("OnEnable");
         }
 
         /// <summary>Calls a message by name, public or not; an exception is printed, as the engine logs it.</summary>

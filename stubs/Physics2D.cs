@@ -18,18 +18,16 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1, 1);
         public bool isTrigger;
 
+        /// <summary>Half the box: size scaled by |localScale|, halved.</summary>
+        Vector2 Half => new Vector2(size.x * Math.Abs(transform.localScale.x) / 2, size.y * Math.Abs(transform.localScale.y) / 2);
+
         internal bool Holds(Vector2 p, Vector2 margin)
         {
-            Vector3 s = transform.localScale;
-            Vector2 d = p - (Vector2)transform.position;
-            return Math.Abs(d.x) < size.x * Math.Abs(s.x) / 2 + margin.x && Math.Abs(d.y) < size.y * Math.Abs(s.y) / 2 + margin.y;
+            Vector2 d = p - (Vector2)transform.position, half = Half;
+            return Math.Abs(d.x) < half.x + margin.x && Math.Abs(d.y) < half.y + margin.y;
         }
 
-        internal bool Overlaps(Collider2D o)
-        {
-            Vector3 s = o.transform.localScale;
-            return Holds(o.transform.position, new Vector2(o.size.x * Math.Abs(s.x) / 2, o.size.y * Math.Abs(s.y) / 2));
-        }
+        internal bool Overlaps(Collider2D o) => Holds(o.transform.position, o.Half);
     }
 
     public class Collision2D
@@ -70,12 +68,13 @@ namespace UnityEngine
                 t.rotation = Quaternion.Euler(0, 0, t.rotation.eulerAngles.z + rb.angularVelocity * dt);
             }
             Collider2D[] all = Colliders();
+            bool[] body = all.Select(c => c.GetComponent<Rigidbody2D>() != null).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider2D a = all[i], b = all[j];
-                    if (a.GetComponent<Rigidbody2D>() == null && b.GetComponent<Rigidbody2D>() == null) continue;
+                    if (!body[i] && !body[j]) continue;
                     if (!a.Overlaps(b)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
