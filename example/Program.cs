@@ -327,7 +327,7 @@ public static class Program
         Console.WriteLine(FormattableString.Invariant($"scene {Engine.Scene} camera {cam.x:F1} {cam.y:F1}"));
         GameObject bird = GameObject.Find("birdg"), rocket = GameObject.Find("rocket");
         if (bird != null)
-            Console.WriteLine(FormattableString.Invariant($"bird {bird.transform.position.x:F1} {bird.transform.position.y:F1} status {bird.GetComponent<Bird>().status}"));
+            Console.WriteLine(FormattableString.Invariant($"bird {bird.transform.position.x:F1} {bird.transform.position.y:F1} angle {(int)Math.Round(bird.transform.eulerAngles.z) % 360} status {bird.GetComponent<Bird>().status}"));
         if (rocket != null) Console.WriteLine("rocket status " + rocket.GetComponent<Rocket>().status);
         GameObject[] shown = Engine.Objects.Where(g => g.activeInHierarchy && g.prefab == null).ToArray();
         var digits = new HashSet<GameObject>();
@@ -344,6 +344,7 @@ public static class Program
                 Console.WriteLine(FormattableString.Invariant($"{go.name}: {img.sprite?.name ?? "-"} fill {img.fillAmount:F2}"));
         }
         foreach (var pool in Engine.Objects.Where(g => g.activeInHierarchy && g.prefab != null).GroupBy(g => g.prefab.name))
-            Console.WriteLine($"pool {pool.Key}: {pool.Count()}");
+            Console.WriteLine($"pool {pool.Key}: {pool.Count()} at " +
+                string.Join(" ", pool.Select(g => FormattableString.Invariant($"{g.transform.position.x:F1},{g.transform.position.y:F1}"))));
     }
 }

@@ -63,6 +63,7 @@ public static class Vungle
     /// <summary>Remembers the placements and loads them, as ADVungleInit expects the end placement ready after it.</summary>
     public static void init(string appId, string[] placementIds)
     {
+        Engine.Print("vungle init " + appId);
         placements.UnionWith(placementIds);
         foreach (string id in placementIds) loadAd(id);
         onLogEvent?.Invoke("init " + appId);

@@ -386,6 +386,10 @@ namespace UnityEngine
             {
                 Engine.Print($"exception in {GetType().Name}.{name}: {e.InnerException.GetType().Name}: {e.InnerException.Message}");
             }
+            catch (ArgumentException)
+            {
+                Engine.Print($"{GetType().Name}.{name} does not take {value?.GetType().Name ?? "no value"}");
+            }
         }
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, 0);
