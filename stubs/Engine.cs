@@ -388,7 +388,7 @@ namespace UnityEngine
             }
             catch (ArgumentException)
             {
-                Engine.Print($"{GetType().Name}.{name} does not take {value?.GetType().Name ?? "no value"}");
+                Engine.Print($"{GetType().Name}.{name} does not take {value.GetType().Name}");
             }
         }
 
