@@ -152,8 +152,9 @@ public class Bird : MonoBehaviour
     }
     public void OnTriggerEnter2D(Collider2D collider)
     {
-        // Every trigger collider is expected to carry a Prop; only a prop in status 0 counts.
-        if(collider.gameObject.GetComponent<Prop>().status != 0)
+        // Only a prop in status 0 counts; a trigger collider without a Prop is ignored.
+        Prop prop = collider.gameObject.GetComponent<Prop>();
+        if(prop == null || prop.status != 0)
         {
             return;
         }

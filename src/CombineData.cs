@@ -109,6 +109,7 @@ public class CombineData {
         // With 68 groups, nowShowIndex 10 and step 3, the walk first tries index 13. On the first
         // call nowShowIndex is −1, so the walk starts at 0 to 6.
         int temp = (nowShowIndex + pass) % num;
+        int first = temp;
         while (true)
         {
             if (isShow[temp] != 0)
@@ -119,9 +120,9 @@ public class CombineData {
             {
                 break;
             }
-            // After a full wrap with every group shown, all flags are cleared and the previous
-            // group may be picked again.
-            if (temp == nowShowIndex)
+            // After a full wrap with every group shown, all flags are cleared and the walk's first
+            // index is picked.
+            if (temp == first)
             {
                 for (int i = 0; i < isShow.Length; i++)
                 {

@@ -74,7 +74,7 @@ public class CombineEdit : MonoBehaviour
 			GameObject go = null;
 
 			// Type -1 marks an entry that places nothing; any type outside -1 to 4 leaves go null
-			// and fails on the next line.
+			// and is skipped.
 			if (dataSingle.type == -1) {
 				continue;
 			} else if (dataSingle.type == 1) {
@@ -85,6 +85,9 @@ public class CombineEdit : MonoBehaviour
 				go = propKnivesManager.getOne ();
 			} else if (dataSingle.type == 4) {
 				go = propMaxManager.getOne ();
+			}
+			if (go == null) {
+				continue;
 			}
 			go.transform.position = new Vector2 (dataSingle.pos.x, dataSingle.pos.y);
 		}

@@ -330,6 +330,7 @@ public class JGCommonFuc : MonoBehaviour
         mTexture.ReadPixels(mRect, 0, 0);
         mTexture.Apply();
         byte[] bytes = mTexture.EncodeToPNG();
+        Destroy(mTexture);
         System.IO.File.WriteAllBytes(imgPath, bytes);
         // Waits 0.3 s in real time, ignoring timeScale, after the file is written and before the
         // share call is made.

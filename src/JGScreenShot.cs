@@ -35,6 +35,7 @@ public class JGScreenShot : MonoBehaviour
         mTexture.ReadPixels(mRect, 0, 0);
         mTexture.Apply();
         byte[] bytes = mTexture.EncodeToPNG();
+        Destroy(mTexture);
         File.WriteAllBytes(mFileName, bytes);
         
     }

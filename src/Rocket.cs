@@ -77,7 +77,8 @@ public class Rocket : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D collider) {
 		// Only props not yet collected are passed to the bird, so one prop is not counted twice.
-		if (collider.gameObject.GetComponent<Prop> ().status != 0){
+		Prop prop = collider.gameObject.GetComponent<Prop> ();
+		if (prop == null || prop.status != 0){
 			return;
 		}
 		string name = collider.gameObject.name;

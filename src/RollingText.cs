@@ -14,6 +14,7 @@ public class RollingText : MonoBehaviour {
 	}
 	
 	public void set(int newNum){
+		this.newNum = newNum;
 		if (text == null){
 			text = gameObject.GetComponent<Text> ();
 		}
@@ -22,7 +23,6 @@ public class RollingText : MonoBehaviour {
 		if (newNum == num){
 			return;
 		}
-		this.newNum = newNum;
 
 		// Every 0.05 s the gap halves, truncated. It snaps once within 1: 0 to 100 goes 50, 75,
 		// 87, 93, 96, 98, 99, 100.

@@ -200,6 +200,9 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => ((GameObject)original).Clone();
 
+        /// <summary>Frees a texture; the stand-in's textures hold no engine memory.</summary>
+        public static void Destroy(Object obj) { }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? ((Component)target).gameObject;
