@@ -187,7 +187,7 @@ public class ResultsTests : GameTest
     }
 
     [Fact]
-    public void Issue9_TimesThreeWithoutAdThenCollectPaysTheRightAmount()
+    public void TimesThreeWithoutAdThenCollectPaysTheRightAmount()
     {
         Results(noUnity: true);
         Cmd("send EndLogic click_earn 2");
