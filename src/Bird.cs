@@ -159,7 +159,7 @@ public class Bird : MonoBehaviour
             return;
         }
         // get() runs before the game logic, so a second trigger on the same prop is ignored.
-        collider.gameObject.GetComponent<Prop>().get();
+        prop.get();
         logicOnTriggerEnter2D(collider);
     }
     public void logicOnTriggerEnter2D(Collider2D collider)
@@ -181,8 +181,7 @@ public class Bird : MonoBehaviour
         }
         else if (name.Contains("propMax"))
         {
-            int wingsSum = Constants.getInstant().getMaxWingsNum();
-            GameObject.Find("GameLogic").GetComponent<Game>().updatePropWingsNum(wingsSum);
+            GameObject.Find("GameLogic").GetComponent<Game>().updatePropWingsNum(Constants.getInstant().getMaxWingsNum());
         }
 
     }

@@ -35,9 +35,9 @@ public class CombineData {
             level = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                string[] xy = data[i].Split(',');
+                string[] fields = data[i].Split(',');
                 // A type that is not an integer makes int.Parse throw a FormatException.
-                int type = int.Parse(xy[0]);
+                int type = int.Parse(fields[0]);
                 if (type == 1)
                 {
                     level += -1;
@@ -146,10 +146,10 @@ public class CombineData {
         for (int i = 0; i < datas.Length; i++)
         {
             string data = datas[i];
-            string[] pos = data.Split(',');
+            string[] fields = data.Split(',');
             DataSingle dataSingle = new DataSingle();
-            dataSingle.type = int.Parse(pos[0]);
-            dataSingle.pos = new Vector2(float.Parse(pos[1]), float.Parse(pos[2]));
+            dataSingle.type = int.Parse(fields[0]);
+            dataSingle.pos = new Vector2(float.Parse(fields[1]), float.Parse(fields[2]));
             dataSingles[i] = dataSingle;
         }
         return dataSingles;

@@ -133,7 +133,7 @@ public class Constants
 				// The account is checked against the price first, so the negative delta is only
 				// applied when the balance covers it.
 				JGSQL.getInstant ().SetInt (PREF_Account, 0, -needMoney);
-				// SetInt appears to take key, default and delta; level starts at 1 and rises by 1
+				// SetInt takes key, default and delta; level starts at 1 and rises by 1
 				// per purchase.
 				JGSQL.getInstant ().SetInt (PREF_level_wing, 1, 1);
 				// Max wings starts from 10 and gains one per wing upgrade, matching

@@ -336,7 +336,7 @@ public class Game : MonoBehaviour
         }
 
         // The ring fill is a fraction of the maximum; for example, 3 of 6 wings gives 0.5.
-        img_wingsRing.GetComponent<RollingImg>().set((float)num/(float)Constants.getInstant().getMaxWingsNum());
+        img_wingsRing.GetComponent<RollingImg>().set((float)num/Constants.getInstant().getMaxWingsNum());
     }
 
     public void updatePropMoneyNumAdd(int addNum)

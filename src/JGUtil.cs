@@ -204,7 +204,7 @@ public class JGUtil
 
 
     public Vector2 getWorldWHHalf() {
-        float h = Camera.main.GetComponent<Camera>().orthographicSize;
+        float h = Camera.main.orthographicSize;
         // Half the visible world width and height for an orthographic camera. For example, size 5
         // on 1920×1080 gives (8.89, 5).
         float w = h * Screen.width / Screen.height;

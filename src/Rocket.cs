@@ -68,9 +68,8 @@ public class Rocket : MonoBehaviour {
 	}
 
 	public void fall(){
-		Vector2 camePos = Camera.main.transform.position;
 		// 50 units below the camera; about 100 physics steps from camera height.
-		fallTargetY = camePos.y - 50f;
+		fallTargetY = Camera.main.transform.position.y - 50f;
 		status = 4;
 		GetComponent<Animator> ().Play ("fall");
 	}
