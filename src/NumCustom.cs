@@ -51,25 +51,25 @@ public class NumCustom : MonoBehaviour {
 	}
 
 	private void setSingle(int pos, int value){
-		GameObject num = transform.GetChild (pos).gameObject;
-		if (!num.activeInHierarchy){
-			num.SetActive(true);
+		GameObject digit = transform.GetChild (pos).gameObject;
+		if (!digit.activeInHierarchy){
+			digit.SetActive(true);
 		}
 		if (UIOrGameObject){
 			// A sprite's index in the sheet is the digit it shows, so the sheet must run 0 to 9 in
 			// order.
-			num.GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("drawable/nums")[value];
+			digit.GetComponent<Image>().sprite = Resources.LoadAll<Sprite>("drawable/nums")[value];
 		}
 		else{
-			num.GetComponent<SpriteRenderer>().sprite = Resources.LoadAll<Sprite>("drawable/nums_black")[value];
+			digit.GetComponent<SpriteRenderer>().sprite = Resources.LoadAll<Sprite>("drawable/nums_black")[value];
 		}
 	}
 
 	private void setEmptys(int[] poss){
 		for (int i = 0; i < poss.Length; i++){
-			GameObject num = transform.GetChild (poss[i]).gameObject;
-			if (num.activeInHierarchy){
-				num.SetActive(false);
+			GameObject digit = transform.GetChild (poss[i]).gameObject;
+			if (digit.activeInHierarchy){
+				digit.SetActive(false);
 			}
 		}
 	}
